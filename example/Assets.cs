@@ -1,0 +1,149 @@
+// What the game loads through Resources in Unity: the maps, vehicles, traffic, effects and art,
+// built here as plain objects with blank placeholders for the art.
+using UnityEngine;
+using static Build;
+
+public static class Assets
+{
+    public const float FinishZ = 300;
+
+    public static void Register()
+    {
+        for (int i = 0; i < 8; i++)
+        {
+            Resources.Register("Maps/Map0/level" + i, Map("level" + i, i == 7));
+            Resources.Register("Maps/freeride/freeride" + i, Map("freeride" + i, false));
+        }
+        for (int i = 0; i < 7; i++) Resources.Register("Vehicles/car" + i, Vehicle("car" + i, 0, i));
+        for (int i = 0; i < 3; i++)
+        {
+            Resources.Register("Vehicles/bus" + i, Vehicle("bus" + i, 1, i));
+            Resources.Register("Vehicles/truck" + i, Vehicle("truck" + i, 2, i));
+        }
+        Resources.Register("Vehicles/car_mod", ModCar());
+        GameObject trailer = Obj("trailer0");
+        trailer.AddComponent<Rigidbody>().mass = 4000;
+        Resources.Register("Vehicles/trailer0", trailer);
+        for (int i = 0; i < 6; i++) Resources.Register("Vehicles/traffic/traffic" + i, Traffic("traffic" + i));
+        for (int i = 0; i < 3; i++) Resources.Register("halo" + i, Obj("halo" + i));
+        Resources.Register("FX_Rain", Obj("FX_Rain"));
+        Resources.Register("FX_Snow", Obj("FX_Snow"));
+        for (int i = 1; i < 4; i++) Resources.Register("Skyboxes/sky" + i + "/sky" + i, Mat("sky" + i));
+        for (int i = 0; i < 9; i++) Resources.Register("Steering_Wheels/s_wheel" + i, new Texture2D(256, 256) { name = "s_wheel" + i });
+    }
+
+    /// <summary>A straight road north from the spawn point, its traffic lane beside it and the finish.</summary>
+    static GameObject Map(string name, bool exam)
+    {
+        GameObject map = Obj(name);
+        City city = map.AddComponent<City>();
+        Obj("SpawnPoint", map);
+        city.finish_point_car = Zone(map, "finish_point", FinishZ, 4);
+        city.finish_point_truck = Zone(map, "finish_point", FinishZ + 10, 6);
+        city.spawn_minDist = 40;
+        city.spawn_maxDist = 120;
+
+        // waypoints listed from the far end: AI_Traffic drives them in reverse order, northwards
+        GameObject route = Obj("Route", map);
+        DrawWaypoints lane = route.AddComponent<DrawWaypoints>();
+        lane.max_cars = 3;
+        for (int z = 600; z >= -100; z -= 20) Obj("wp" + z, route, 6, 0, z);
+        city.waypoints = new[] { lane };
+        return map;
+    }
+
+    static GameObject Vehicle(string name, int type, int number)
+    {
+        GameObject car = Obj(name);
+        car.layer = 9;
+        car.AddComponent<Rigidbody>().mass = type == 0 ? 1500 : 6000;
+        Box(car, "Car", new Vector3(2, 1.5f, type == 0 ? 4.5f : 9), false).center = new Vector3(0, 0.75f, 0);
+        Drivetrain drivetrain = car.AddComponent<Drivetrain>();
+        if (type > 0) drivetrain.maxTorque = 1200;
+        car.AddComponent<VehicleController>().drivetrain = drivetrain;
+        Vehicle v = car.AddComponent<Vehicle>();
+        v.fuelTank = car.AddComponent<FuelTank>();
+        car.AddComponent<LinieContinua>().vehicle = v;
+        v.stops = new[] { Lamp(car, "stop0", -0.7f, -2.2f), Lamp(car, "stop1", 0.7f, -2.2f) };
+        v.rear_lights = new[] { Lamp(car, "rear0", -0.5f, -2.2f), Lamp(car, "rear1", 0.5f, -2.2f) };
+        v.blinkers_left = new[] { Lamp(car, "blink_fl", -0.9f, 2.2f), Lamp(car, "blink_rl", -0.9f, -2.2f) };
+        v.blinkers_right = new[] { Lamp(car, "blink_fr", 0.9f, 2.2f), Lamp(car, "blink_rr", 0.9f, -2.2f) };
+        v.low_beam = new[] { Lamp(car, "low0", -0.6f, 2.2f), Lamp(car, "low1", 0.6f, 2.2f) };
+        v.high_beam = new[] { Lamp(car, "high0", -0.6f, 2.2f), Lamp(car, "high1", 0.6f, 2.2f) };
+        v.projection_light = Add<Light>(car, "Projector", 0, 0.8f, 2.3f).gameObject;
+        v.sound_blink = Add<AudioSource>(car, "BlinkSound");
+        v.sound_reverse = Add<AudioSource>(car, "ReverseSound");
+        v.air_sound_source = Add<AudioSource>(car, "AirSound");
+        v.air_clips = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
+        v.smoke_system = Add<ParticleSystem>(car, "Smoke", 0, 0.5f, -2.5f);
+
+        CarCameras cams = car.AddComponent<CarCameras>();
+        cams.CameraLookAtPoint = Obj("LookAt", car, 0, 1, 0).transform;
+        cams.exteriorMesh = Obj("Exterior", car);
+        cams.interiorMesh = Obj("Interior", car);
+        cams.interiorMesh.SetActive(false);
+        cams.human_mesh = Obj("Driver", car);
+        if (type == 0)
+        {
+            cams.interiorCamera = Obj("InteriorCam", car, -0.4f, 1.2f, 0.2f).transform;
+            cams.needs_interior_change = true;
+            cams.needs_human_hide = true;
+        }
+        float[] wx = { -0.9f, 0.9f, -0.9f, 0.9f }, wz = { 1.4f, 1.4f, -1.4f, -1.4f };
+        for (int i = 0; i < 4; i++)
+        {
+            Wheel wheel = Add<Wheel>(car, "Wheel" + i, wx[i], 0.35f, wz[i]);
+            wheel.model = Obj("WheelModel", wheel.gameObject);
+        }
+        if (type == 2 && number == 2) car.AddComponent<CharacterJoint>();
+        return car;
+    }
+
+    /// <summary>The mod car: a vehicle whose body, lights and wheels CarMod builds from the OBJ file.</summary>
+    static GameObject ModCar()
+    {
+        GameObject car = Vehicle("car_mod", 0, 0);
+        CarCameras cams = car.GetComponent<CarCameras>();
+        cams.interiorCamera = null;
+        CarMod mod = car.AddComponent<CarMod>();
+        mod.Body_parent = Obj("Body", car);
+        mod.components_parent = Obj("Components", car);
+        mod.SteeringWheel_parent = Obj("SteeringWheel", car);
+        mod.tacho_parent = Obj("Tacho", car);
+        mod.speedo_parent = Obj("Speedo", car);
+        mod.vehicle_component = car.GetComponent<Vehicle>();
+        mod.lights_projector = mod.vehicle_component.projection_light;
+        mod.car_cameras = cams;
+        Wheel[] wheels = car.GetComponentsInChildren<Wheel>();
+        mod.wheelFL_script = wheels[0];
+        mod.wheelFR_script = wheels[1];
+        mod.wheelRL_script = wheels[2];
+        mod.wheelRR_script = wheels[3];
+        mod.mat_diffuse = Mat("diffuse");
+        mod.mat_glass = Mat("glass");
+        mod.mat_body = Mat("body");
+        return car;
+    }
+
+    static GameObject Traffic(string name)
+    {
+        GameObject car = Obj(name);
+        car.layer = 9;
+        car.AddComponent<Rigidbody>().mass = 100000;
+        Box(car, "Traffic", new Vector3(2, 1.5f, 4.5f), false).center = new Vector3(0, 0.75f, 0);
+        AI_Car ai = car.AddComponent<AI_Car>();
+        ai.myLayerMask = 1 << 9;
+        ai.ray_FL = Obj("RayFL", car, -0.8f, 0.7f, 2.4f).transform;
+        ai.ray_FR = Obj("RayFR", car, 0.8f, 0.7f, 2.4f).transform;
+        ai.ray_leftAvoid = Obj("RayLeft", car, -1.1f, 0.7f, 2.4f).transform;
+        ai.wheel_fl = Obj("wfl", car, -0.9f, 0.35f, 1.4f).transform;
+        ai.wheel_fr = Obj("wfr", car, 0.9f, 0.35f, 1.4f).transform;
+        ai.wheel_rl = Obj("wrl", car, -0.9f, 0.35f, -1.4f).transform;
+        ai.wheel_rr = Obj("wrr", car, 0.9f, 0.35f, -1.4f).transform;
+        ai.farL = Obj("farL", car);
+        ai.farR = Obj("farR", car);
+        ai.stop0 = Obj("stop0", car);
+        ai.stop1 = Obj("stop1", car);
+        return car;
+    }
+}
