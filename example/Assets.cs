@@ -7,12 +7,14 @@ public static class Assets
 {
     public const float FinishZ = 300;
 
+    /// <summary>Once for the run, as Unity's assets are there from the start.</summary>
     public static void Register()
     {
+        if (Resources.Load("FX_Rain") != null) return;
         for (int i = 0; i < 8; i++)
         {
-            Resources.Register("Maps/Map0/level" + i, Map("level" + i, i == 7));
-            Resources.Register("Maps/freeride/freeride" + i, Map("freeride" + i, false));
+            for (int m = 0; m < 6; m++) Resources.Register("Maps/Map" + m + "/level" + i, Map("level" + i));
+            Resources.Register("Maps/freeride/freeride" + i, Map("freeride" + i));
         }
         for (int i = 0; i < 7; i++) Resources.Register("Vehicles/car" + i, Vehicle("car" + i, 0, i));
         for (int i = 0; i < 3; i++)
@@ -32,11 +34,20 @@ public static class Assets
         for (int i = 0; i < 9; i++) Resources.Register("Steering_Wheels/s_wheel" + i, new Texture2D(256, 256) { name = "s_wheel" + i });
     }
 
-    /// <summary>A straight road north from the spawn point, its traffic lane beside it and the finish.</summary>
-    static GameObject Map(string name, bool exam)
+    /// <summary>
+    /// A straight road north from the spawn point, its traffic lane beside it and the finish.
+    /// Free ride 1 is a rainy night with fog, free ride 2 snows, level 2 wants reverse parking and
+    /// level 3 is driven at night.
+    /// </summary>
+    static GameObject Map(string name)
     {
         GameObject map = Obj(name);
         City city = map.AddComponent<City>();
+        city.rain = city.fog_enabled = city.ambient_enabled = name == "freeride1";
+        city.headlights_on = name == "freeride1" || name == "level3";
+        if (city.rain) { city.sky_id = 1; city.light_intensity = 0.2f; }
+        city.snow = name == "freeride2";
+        city.finish_point_reverse = name == "level2";
         Obj("SpawnPoint", map);
         city.finish_point_car = Zone(map, "finish_point", FinishZ, 4);
         city.finish_point_truck = Zone(map, "finish_point", FinishZ + 10, 6);
@@ -52,12 +63,14 @@ public static class Assets
         return map;
     }
 
-    static GameObject Vehicle(string name, int type, int number)
+    /// <summary>The mod car gets no collider here: CarMod gives its body one.</summary>
+    static GameObject Vehicle(string name, int type, int number, bool collider = true)
     {
         GameObject car = Obj(name);
         car.layer = 9;
+        car.tag = "Car";
         car.AddComponent<Rigidbody>().mass = type == 0 ? 1500 : 6000;
-        Box(car, "Car", new Vector3(2, 1.5f, type == 0 ? 4.5f : 9), false).center = new Vector3(0, 0.75f, 0);
+        if (collider) Box(car, "Car", new Vector3(2, 1.5f, type == 0 ? 4.5f : 9), false).center = new Vector3(0, 0.75f, 0);
         Drivetrain drivetrain = car.AddComponent<Drivetrain>();
         if (type > 0) drivetrain.maxTorque = 1200;
         car.AddComponent<VehicleController>().drivetrain = drivetrain;
@@ -102,7 +115,7 @@ public static class Assets
     /// <summary>The mod car: a vehicle whose body, lights and wheels CarMod builds from the OBJ file.</summary>
     static GameObject ModCar()
     {
-        GameObject car = Vehicle("car_mod", 0, 0);
+        GameObject car = Vehicle("car_mod", 0, 0, false);
         CarCameras cams = car.GetComponent<CarCameras>();
         cams.interiorCamera = null;
         CarMod mod = car.AddComponent<CarMod>();

@@ -14,12 +14,18 @@ public static class Program
         Engine.AddScene("Gameplay", Gameplay.Scene);
     }
 
+    /// <summary>
+    /// Arguments choose the level as the menus would: freeride=, map=, level=, type=, vehicle=,
+    /// challenge=N, mods=1 and the settings speed=, drive=, gear=.
+    /// </summary>
     public static void Main(string[] args)
     {
         Register();
         Level.level = 1;
+        foreach (string arg in args) Choose(arg);
         Engine.LoadScene("Gameplay");
-        Say("scene " + Engine.loadedScene + ": map " + Level.map + " level " + Level.level + ", " + Gameplay.main.vController.name);
+        Engine.Frame();
+        Describe(Gameplay.main);
         Wait(0.5f);
         Press(Gameplay.buttons["seatbelt"], true);
         Press(Gameplay.buttons["seatbelt"], false);
@@ -28,6 +34,57 @@ public static class Program
         Wait(4);
         Press(Gameplay.buttons["accelerate"], false);
         Wait(1);
+    }
+
+    static void Choose(string arg)
+    {
+        string[] kv = arg.Split('=');
+        int n = int.Parse(kv[1]);
+        switch (kv[0])
+        {
+            case "freeride": Level.freeride = n; break;
+            case "map": Level.map = n; break;
+            case "level": Level.level = n; break;
+            case "type": Level.vehicle_type = n; break;
+            case "vehicle": Level.vehicle = n; break;
+            case "challenge": typeof(Level).GetField("challenge" + n).SetValue(null, true); break;
+            case "mods": Level.SetMods(n); if (n == 1) InstallMod(); break;
+            case "speed": PlayerPrefs.SetInt("speed", n); break;
+            case "drive": PlayerPrefs.SetInt("driving_mode", n); break;
+            case "gear": PlayerPrefs.SetInt("gear", n); break;
+        }
+    }
+
+    /// <summary>Puts the example's mod car where the game looks for it, as a player installs a mod.</summary>
+    public static void InstallMod()
+    {
+        System.IO.Directory.CreateDirectory("sdcard/school_driving_mod");
+        System.IO.File.Copy(System.IO.Path.Combine(AppContext.BaseDirectory, "car_mod.obj"), "sdcard/school_driving_mod/car_mod.obj", true);
+    }
+
+    /// <summary>Prints what the level start set up.</summary>
+    static void Describe(MainGameplay m)
+    {
+        City city = Find<City>();
+        VehicleController car = m.vController;
+        CharacterJoint joint = car.GetComponent<CharacterJoint>();
+        Say("map " + city.name + ", vehicle " + car.name + " at " + car.transform.position + (joint != null ? " pulling " + joint.connectedBody.name : "") + ", camera on " + m.main_camera.Target.name);
+        Say("traffic spawners: " + m.GetComponentsInChildren<AI_Traffic>().Length + ", finish for car " + city.finish_point_car.activeSelf + ", for truck " + city.finish_point_truck.activeSelf);
+        Say("sky " + (RenderSettings.skybox == null ? "default" : RenderSettings.skybox.name) + ", fog " + RenderSettings.fog + ", sun " + m.sun_light.intensity + ", rain " + (GameObject.Find("FX_Rain(Clone)") != null) + ", snow " + (GameObject.Find("FX_Snow(Clone)") != null));
+        string panels = "";
+        foreach (GameObject p in new[] { m.Panel_Dashboard, m.Panel_Tutorial, m.Panel_Exam, m.Panel_Challange0, m.Panel_Challange1, m.Panel_Challange2, m.Panel_Challange4, m.mistakes.gameObject, m.fuelTank.gameObject })
+            if (p.activeSelf) panels += p.name + " ";
+        Say("panels: " + panels + "| steer buttons " + m.btn_steer_left.activeSelf + ", wheel " + m.steering_wheel.visible + ", automatic " + m.automatic_gearbox.activeSelf + ", manual " + m.manual_gearbox.activeSelf + ", H-shifter camera " + m.cam_hshifter.enabled);
+        Say("fuel " + car.GetComponent<FuelTank>().currentFuel + ", unit " + m.metrics.text + ", belt " + m.pus_centura + " (no-belt sprite " + (m.sprite_no_seatbelt.color == Color.red ? "red" : "white") + ")");
+        if (Level.mods_selected == 1)
+            Say("mod car: hp " + car.drivetrain.maxPower + ", torque " + car.drivetrain.maxTorque + ", mass " + car.GetComponent<Rigidbody>().mass + ", wheel radius " + car.GetComponentsInChildren<Wheel>()[0].radius + ", interior camera " + car.GetComponent<CarCameras>().interiorCamera.name);
+    }
+
+    public static T Find<T>() where T : Component
+    {
+        foreach (GameObject go in Engine.Objects())
+            if (go.GetComponent<T>() != null) return go.GetComponent<T>();
+        return null;
     }
 
     /// <summary>Frames for the given seconds, printing each HUD label that changed.</summary>
@@ -49,7 +106,7 @@ public static class Program
             string text = label.gameObject.activeInHierarchy ? label.text.Replace("\n", " ") : "";
             string before;
             shown.TryGetValue(label, out before);
-            bool speedStep = label != m.vehSpeedLabel || before == null || text == "0" || Math.Abs(int.Parse(text) / 10 - int.Parse(before == "" ? "0" : before) / 10) > 0;
+            bool speedStep = label != m.vehSpeedLabel || string.IsNullOrEmpty(before) || text == "" || text == "0" || Math.Abs(int.Parse(text) / 10 - int.Parse(before == "" ? "0" : before) / 10) > 0;
             if (text != (before ?? "") && text != "" && speedStep)
                 Say(label.name.ToLower() + ": " + text + (label == m.vehSpeedLabel ? " " + m.metrics.text : ""));
             if (speedStep) shown[label] = text;

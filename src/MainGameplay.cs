@@ -220,8 +220,7 @@ public class MainGameplay : MonoBehaviour {
 
         AudioListener.volume = 1;
 
-        // Freeride 1 fastens the belt and hides the fuel gauge, but the later line sets the
-        // warning sprite red again.
+        // Freeride 1 fastens the belt and hides the fuel gauge.
         if(Level.freeride == 1) {
             pus_centura = true;
             sprite_no_seatbelt.color = Color.white;
@@ -367,6 +366,7 @@ public class MainGameplay : MonoBehaviour {
         InputController.RestartPressed();
 
         //set seatbelt not on
+        if(!pus_centura)
         sprite_no_seatbelt.color = Color.red;
 
         //set MH/KH
