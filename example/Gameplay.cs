@@ -10,6 +10,7 @@ public static class Gameplay
     public static readonly Dictionary<string, GameObject> buttons = new Dictionary<string, GameObject>();
     public static GameObject knob, wheel3D;
     public static Camera shifterCamera, wheelCamera;
+    public static UISlider throttle;
 
     public static void Scene()
     {
@@ -63,6 +64,11 @@ public static class Gameplay
         m.transition = Add<UISprite>(root, "Transition");
         m.transition.gameObject.SetActive(false);
 
+        // the touch steering wheel, drawn with OnGUI; made before the buttons, so that their
+        // Update, which steers while held, runs after the wheel's
+        m.steering_wheel = Obj("SteeringWheel", root).AddComponent<TouchSteeringWheel>();
+        m.steering_wheel.main = m;
+
         // buttons, each an InputController with its role
         m.btn_centura = Button(m.Panel_Dashboard, "seatbelt");
         m.btn_steer_left = Button(m.Panel_Left, "steer_left");
@@ -81,6 +87,11 @@ public static class Gameplay
         Button(m.manual_gearbox, "gear_up").GetComponent<InputController>().gear_knob = stick;
         Button(m.manual_gearbox, "gear_down").GetComponent<InputController>().gear_knob = stick;
         m.value_gear = Add<UILabel>(m.manual_gearbox, "Gear");
+        throttle = Add<UISlider>(m.Panel_Right, "Throttle");
+        throttle.value = 0.25f;
+        SliderController sc = throttle.gameObject.AddComponent<SliderController>();
+        sc.main = m;
+        sc.slider = throttle;
         Button(m.Panel_Pause, "pause_btn_resume");
         Button(m.Panel_Pause, "pause_btn_restart");
         Button(m.Panel_Pause, "pause_btn_mainmenu");
@@ -93,10 +104,6 @@ public static class Gameplay
         Button(m.Panel_Tutorial, "tut_skip");
         Button(m.Panel_Exam, "close_exam");
         Button(m.Panel_Challange0, "close_challange");
-
-        // the touch steering wheel, drawn with OnGUI
-        m.steering_wheel = Obj("SteeringWheel", root).AddComponent<TouchSteeringWheel>();
-        m.steering_wheel.main = m;
 
         // the 3D steering wheel on layer 8, seen by its own camera
         wheel3D = Obj("Wheel3D", null, 2000, 0, 0);
