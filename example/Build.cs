@@ -64,6 +64,14 @@ public static class Build
         button.SendMessage("OnPress", down);
     }
 
+    /// <summary>A finger down for one frame, then up: NGUI's press and release.</summary>
+    public static void Tap(GameObject button)
+    {
+        Press(button, true);
+        Engine.Frame();
+        Press(button, false);
+    }
+
     public static void Click(GameObject button)
     {
         button.SendMessage("OnClick");

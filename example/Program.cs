@@ -12,6 +12,8 @@ public static class Program
     public static void Register()
     {
         Engine.AddScene("Gameplay", Gameplay.Scene);
+        Engine.AddScene("MainMenu", Menu.Scene);
+        Engine.AddScene("LoadGameplay", Menu.Loading);
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ public class CarModImporter : MonoBehaviour
         if(Level.GetMods() == 1)
         {
             slider_hp.value = (Level.GetHp() / 1000f) - 0.1f;
-            slider_torque.value = (Level.GetTorque() / 1000f) - 0.4f;
+            slider_torque.value = (Level.GetTorque() / 1000f) - 0.1f;
             slider_weight.value = (Level.GetWeight() / 2100f) - 0.1f;
 
             current_color = Level.GetModColor();

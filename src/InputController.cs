@@ -319,7 +319,7 @@ public class InputController : MonoBehaviour
 			}
 
 		}
-		else if(tut_next)
+		else if(tut_next && isDown)
 		{
 			main.NextTutorial();
 		}
@@ -335,13 +335,13 @@ public class InputController : MonoBehaviour
 		{
 			main.CloseChallenge();
 		}
-		else if(share_fb)
+		else if(share_fb && isDown)
 		{
 			FacebookSNS.Instance().PostStoryWithFeedDialog(string.Empty, "School Driving 3D", "Free Download", 
 		                                               "Beat my score on School Driving 3D", "https://play.google.com/store/apps/details?id=com.example.schooldriving3d", 
 		                                               "http://www.studio.example/wp-content/uploads/2014/04/icon_150.png",string.Empty);
 		}
-		else if(share_g)
+		else if(share_g && isDown)
 		{
 			Application.OpenURL("https://plus.google.com/share?url=https://play.google.com/store/apps/details?id=com.example.schooldriving3d");
 		}

@@ -25,4 +25,15 @@ public class LevelButton : MonoBehaviour
             canplay = false;
         }
     }
+
+    // a click on a playable level starts it through the loading scene
+    void OnClick()
+    {
+        if (canplay)
+        {
+            Level.level = id;
+            Level.loadGame = 1;
+            Application.LoadLevel("LoadGameplay");
+        }
+    }
 }
