@@ -53,6 +53,7 @@ public static class Assets
         city.finish_point_truck = Zone(map, "finish_point", FinishZ + 10, 6);
         city.spawn_minDist = 40;
         city.spawn_maxDist = 120;
+        Road(Obj("Road", map));
 
         // waypoints listed from the far end: AI_Traffic drives them in reverse order, northwards
         GameObject route = Obj("Route", map);
@@ -64,6 +65,38 @@ public static class Assets
     }
 
     /// <summary>The mod car gets no collider here: CarMod gives its body one.</summary>
+    public const float LimitZ = 20, BlinkerZ = 45, LightsZ = 70, GiveWayZ = 100, TunnelZ = 130, ReverseParkZ = 260;
+
+    /// <summary>The rules along the road: a speed limit, a right turn, traffic lights, a give-way line and a tunnel.</summary>
+    static void Road(GameObject road)
+    {
+        GameObject limit = Zone(road, "limit50", LimitZ);
+        LimitSpeedCountry sign = limit.AddComponent<LimitSpeedCountry>();
+        sign.eu_obj = Obj("EU", limit);
+        sign.us_obj = Obj("US", limit);
+        sign.us_limit = 30;
+        Zone(road, "blinkerRight", BlinkerZ);
+
+        Semafor lights = Obj("Semafor", road).AddComponent<Semafor>();
+        lights.semafoare = new[] { Lights(road, 0, LightsZ), Lights(road, 20, LightsZ + 10) };
+        Zone(road, "cedeaza", GiveWayZ).AddComponent<Cedeaza>();
+        Zone(road, "tunnel_lights", TunnelZ);
+        Zone(road, "reverse_park", ReverseParkZ);
+    }
+
+    static SemaforPart Lights(GameObject road, float x, float z)
+    {
+        SemaforPart part = Zone(road, "semaforOff", z, 4).AddComponent<SemaforPart>();
+        part.transform.localPosition = new Vector3(x, 0, z);
+        part.green1 = Add<Light>(part.gameObject, "green1");
+        part.green2 = Add<Light>(part.gameObject, "green2");
+        part.yellow_1 = Add<Light>(part.gameObject, "yellow1");
+        part.yellow_2 = Add<Light>(part.gameObject, "yellow2");
+        part.red1 = Add<Light>(part.gameObject, "red1");
+        part.red2 = Add<Light>(part.gameObject, "red2");
+        return part;
+    }
+
     static GameObject Vehicle(string name, int type, int number, bool collider = true)
     {
         GameObject car = Obj(name);

@@ -17,25 +17,74 @@ public static class Program
     }
 
     /// <summary>
-    /// Arguments choose the level as the menus would: freeride=, map=, level=, type=, vehicle=,
-    /// challenge=N, mods=1 and the settings speed=, drive=, gear=.
+    /// Without arguments: the main menu, the first level played to its end, and back. Arguments
+    /// start the gameplay straight away in the mode they choose, as the menus would: freeride=,
+    /// map=, level=, type=, vehicle=, challenge=N, mods=1 and the settings speed=, drive=, gear=.
     /// </summary>
     public static void Main(string[] args)
     {
         Register();
-        Level.level = 1;
-        foreach (string arg in args) Choose(arg);
-        Engine.LoadScene("Gameplay");
-        Engine.Frame();
+        if (args.Length == 0)
+        {
+            Engine.LoadScene("MainMenu");
+            Wait(0.1f);
+            ShowLevels();
+            Say("click on Level1");
+            Click(Menu.main.level_buttons[0].gameObject);
+            Wait(0.1f);
+        }
+        else
+        {
+            Level.level = 1;
+            foreach (string arg in args) Choose(arg);
+            Engine.LoadScene("Gameplay");
+            Engine.Frame();
+        }
+        Say("scene " + Engine.loadedScene);
         Describe(Gameplay.main);
-        Wait(0.5f);
-        Press(Gameplay.buttons["seatbelt"], true);
-        Press(Gameplay.buttons["seatbelt"], false);
-        Wait(1);
-        Press(Gameplay.buttons["accelerate"], true);
-        Wait(4);
+        if (Gameplay.main.Panel_Tutorial.activeSelf)
+        {
+            Tap(Gameplay.buttons["tut_next"]);
+            Say("tutorial panel " + (Gameplay.main.tuts_panels[1].activeSelf ? 2 : 1) + ", skip");
+            Tap(Gameplay.buttons["tut_skip"]);
+        }
+        Drive();
+        Say("result: " + Gameplay.main.wf_title.text + " " + Gameplay.main.wf_xp_label.text + ", total XP " + Level.GetTotalXp());
+        Tap(Gameplay.buttons[Gameplay.main.with_next.activeSelf ? "wf_btn_mainmenu" : "pause_btn_mainmenu"]);
+        Wait(0.1f);
+        Say("scene " + Engine.loadedScene);
+        if (Engine.loadedScene == "MainMenu") ShowLevels();
+    }
+
+    static void ShowLevels()
+    {
+        string line = "";
+        foreach (LevelButton b in Menu.main.level_buttons) line += b.name + (b.canplay ? " playable, " : " locked, ");
+        Say(line);
+    }
+
+    /// <summary>
+    /// A player's drive: belt on, headlights on, about 40 km/h, the right blinker before the
+    /// turn, slow over the give-way line, on to the finish.
+    /// </summary>
+    public static void Drive()
+    {
+        MainGameplay m = Gameplay.main;
+        if (m.btn_centura.activeInHierarchy) Tap(Gameplay.buttons["seatbelt"]);
+        Tap(Gameplay.buttons["lights_switch"]);
+        bool gas = false, brake = false;
+        while (!m.Panel_WinFail.activeSelf && Time.time < 60)
+        {
+            float z = m.vController.transform.position.z, kmh = m.vController.vehicleSpeed;
+            float target = z > Assets.GiveWayZ - 30 && z < Assets.GiveWayZ ? 15 : 40;
+            if (z > Assets.BlinkerZ - 15 && z < Assets.BlinkerZ + 5 && !m.vehicle.rightBlinkers) Tap(Gameplay.buttons["blink_right"]);
+            if (z > Assets.BlinkerZ + 5 && m.vehicle.rightBlinkers) Tap(Gameplay.buttons["blink_right"]);
+            if (gas != kmh < target) Press(Gameplay.buttons["accelerate"], gas = !gas);
+            if (brake != kmh > target + 5) Press(Gameplay.buttons["brake"], brake = !brake);
+            Wait(Time.fixedDeltaTime);
+        }
         Press(Gameplay.buttons["accelerate"], false);
-        Wait(1);
+        Wait(0.5f);
     }
 
     static void Choose(string arg)
@@ -108,7 +157,7 @@ public static class Program
             string text = label.gameObject.activeInHierarchy ? label.text.Replace("\n", " ") : "";
             string before;
             shown.TryGetValue(label, out before);
-            bool speedStep = label != m.vehSpeedLabel || string.IsNullOrEmpty(before) || text == "" || text == "0" || Math.Abs(int.Parse(text) / 10 - int.Parse(before == "" ? "0" : before) / 10) > 0;
+            bool speedStep = label != m.vehSpeedLabel || Time.frameCount % 50 == 0;
             if (text != (before ?? "") && text != "" && speedStep)
                 Say(label.name.ToLower() + ": " + text + (label == m.vehSpeedLabel ? " " + m.metrics.text : ""));
             if (speedStep) shown[label] = text;
