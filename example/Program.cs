@@ -49,6 +49,10 @@ public static class Program
             Tap(Gameplay.buttons["tut_skip"]);
         }
         Drive();
+        string traffic = "";
+        foreach (GameObject go in Engine.Objects())
+            if (go.GetComponent<AI_Car>() != null) traffic += " " + go.name + " at " + go.transform.position;
+        Say("traffic on the route:" + traffic);
         Say("result: " + Gameplay.main.wf_title.text + " " + Gameplay.main.wf_xp_label.text + ", total XP " + Level.GetTotalXp());
         Tap(Gameplay.buttons[Gameplay.main.with_next.activeSelf ? "wf_btn_mainmenu" : "pause_btn_mainmenu"]);
         Wait(0.1f);
