@@ -26,7 +26,8 @@ public static class Menu
         main.panels = new CustomPanel[Panels];
         for (int i = 0; i < Panels; i++)
         {
-            main.panels[i] = Obj("Panel" + i, root, 0, 0, 0).AddComponent<CustomPanel>();
+            // closed panels wait off screen: to the right, or above for those flying from the top
+            main.panels[i] = Obj("Panel" + i, root, i == 0 ? 0 : i % 2 == 1 ? 0 : 4, i % 2 == 1 ? 2 : 0, 0).AddComponent<CustomPanel>();
             main.panels[i].flying_top = i % 2 == 1;
             main.panels[i].gameObject.SetActive(i == 0);
         }

@@ -24,11 +24,14 @@ public static class Program
     public static void Main(string[] args)
     {
         Register();
+        AdServer.Proxy();
         if (args.Length == 0)
         {
             Engine.LoadScene("MainMenu");
             Wait(0.1f);
             ShowLevels();
+            for (int i = 0; i < 100 && Menu.ad.textura == null; i++) { System.Threading.Thread.Sleep(20); Engine.Frame(); }
+            Say("ad: " + Menu.ad.variabila + " " + Menu.ad.link_app + (Menu.ad.textura != null ? ", picture " + Menu.ad.textura.width + "x" + Menu.ad.textura.height : ", no picture"));
             Say("click on Level1");
             Click(Menu.main.level_buttons[0].gameObject);
             Wait(0.1f);

@@ -7,6 +7,7 @@ public class FlyCamera : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
+		pos = Vector2.zero;
 		// read the touch drag
 		if (Input.touchCount > 0) 
 		{

@@ -6,6 +6,10 @@ using Xunit;
 
 public static class Play
 {
+    /// <summary>Every WWW of the tests goes to this server on the loopback, through the proxy setting.</summary>
+    public static readonly AdServer ads = AdServer.Proxy() ?? new AdServer();
+    static Play() { }
+
     public static void Fresh()
     {
         Engine.Reset();
