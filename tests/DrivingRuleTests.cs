@@ -4,14 +4,6 @@ using static Build;
 
 public class DrivingRuleTests
 {
-    static MainGameplay Start(int drive = 1, int gear = 0)
-    {
-        Play.Fresh();
-        PlayerPrefs.SetInt("driving_mode", drive);
-        PlayerPrefs.SetInt("gear", gear);
-        return Play.Gameplay();
-    }
-
     static void Roll(MainGameplay main, float kmh)
     {
         Rigidbody rb = main.vController.GetComponent<Rigidbody>();
@@ -29,7 +21,7 @@ public class DrivingRuleTests
     [InlineData(true, 20, 0.1f, 0.7f, 0, 0)]     // reversing, pulled back: gas
     public void ThrottleSliderBranches(bool reversing, float kmh, float value, float gas, float brake, int gear)
     {
-        MainGameplay main = Start();
+        MainGameplay main = DrivingTests.Start();
         if (reversing) { main.vController.GearReverse(); Engine.Frame(); }
         if (kmh > 0) Roll(main, reversing ? -kmh : kmh);
         Gameplay.throttle.value = value;
@@ -53,7 +45,7 @@ public class DrivingRuleTests
     [InlineData(100, 0.1f)]
     public void WheelSteerIsDampedBySpeedBand(float kmh, float factor)
     {
-        MainGameplay main = Start(2);
+        MainGameplay main = DrivingTests.Start(2);
         Roll(main, kmh);
         Touch(1, TouchPhase.Began, 180, 250);
         Engine.Frame();
@@ -66,7 +58,7 @@ public class DrivingRuleTests
     [Fact]
     public void WheelIsClampedToItsMaximumAngle()
     {
-        MainGameplay main = Start(2);
+        MainGameplay main = DrivingTests.Start(2);
         Touch(1, TouchPhase.Began, 180, 250);
         Engine.Frame();
         for (int turn = 0; turn < 2; turn++)
@@ -82,7 +74,7 @@ public class DrivingRuleTests
     [Fact]
     public void ManualGearsStayWithinTheGearbox()
     {
-        MainGameplay main = Start(1, 1);
+        MainGameplay main = DrivingTests.Start(1, 1);
         for (int i = 0; i < 9; i++) { main.vController.ManualUp(); Engine.Frame(); }
         Assert.Equal(main.vController.drivetrain.gearRatios.Length - 1, main.vController.drivetrain.gear);
         Assert.Equal("5", main.value_gear.text);

@@ -4,7 +4,7 @@ using static Build;
 
 public class DrivingTests
 {
-    static MainGameplay Start(int drive = 1, int gear = 0, int type = 0)
+    internal static MainGameplay Start(int drive = 1, int gear = 0, int type = 0)
     {
         Play.Fresh();
         Level.vehicle_type = type;
@@ -13,7 +13,7 @@ public class DrivingTests
         return Play.Gameplay();
     }
 
-    static bool Lit(VehicleLight lamp) { return lamp.GetComponent<MeshRenderer>().sharedMaterial == lamp.matOn; }
+    internal static bool Lit(VehicleLight lamp) { return lamp.GetComponent<MeshRenderer>().sharedMaterial == lamp.matOn; }
 
     /// <summary>Moves the car forward at the given km/h, as if it had driven up to it.</summary>
     static void Roll(MainGameplay main, float kmh)

@@ -4,8 +4,6 @@ using static Build;
 
 public class LightsAndButtonsTests
 {
-    static bool Lit(VehicleLight lamp) { return lamp.GetComponent<MeshRenderer>().sharedMaterial == lamp.matOn; }
-
     static void RunTo(float time) { while (Time.time < time) Engine.Frame(); }
 
     [Fact]
@@ -17,18 +15,18 @@ public class LightsAndButtonsTests
         Assert.True(main.vehicle.sound_blink.isPlaying);
 
         RunTo(0.8f);
-        Assert.True(Lit(main.vehicle.blinkers_left[0]) && Lit(main.vehicle.blinkers_left[1]));
-        Assert.False(Lit(main.vehicle.blinkers_right[0]));
+        Assert.True(DrivingTests.Lit(main.vehicle.blinkers_left[0]) && DrivingTests.Lit(main.vehicle.blinkers_left[1]));
+        Assert.False(DrivingTests.Lit(main.vehicle.blinkers_right[0]));
         Assert.Equal(Color.green, main.sprite_blink_left.color);
         Assert.Equal(Color.green, main.sprite_blinker_left_button.color);
         RunTo(1.3f);
-        Assert.False(Lit(main.vehicle.blinkers_left[0]));
+        Assert.False(DrivingTests.Lit(main.vehicle.blinkers_left[0]));
         Assert.Equal(Color.white, main.sprite_blink_left.color);
 
         Tap(Play.Button("blink_left"));
         RunTo(1.8f);
         Assert.False(main.vehicle.leftBlinkers);
-        Assert.False(Lit(main.vehicle.blinkers_left[0]));
+        Assert.False(DrivingTests.Lit(main.vehicle.blinkers_left[0]));
         Assert.False(main.vehicle.sound_blink.isPlaying);
     }
 
@@ -60,19 +58,19 @@ public class LightsAndButtonsTests
         Assert.Equal(1, v.headlight_phase);
         Assert.True(v.projection_light.activeSelf);
         Assert.Equal(24, v.projection_light.transform.eulerAngles.x, 2);
-        Assert.True(Lit(v.low_beam[0]) && !Lit(v.high_beam[0]));
+        Assert.True(DrivingTests.Lit(v.low_beam[0]) && !DrivingTests.Lit(v.high_beam[0]));
         Assert.Equal(Color.green, main.sprite_low_beam.color);
         Assert.Equal(0, switcher.localEulerAngles.z, 2);
 
         Tap(Play.Button("lights_switch"));
         Assert.Equal(3, v.projection_light.transform.eulerAngles.x, 2);
-        Assert.True(Lit(v.low_beam[1]) && Lit(v.high_beam[1]));
+        Assert.True(DrivingTests.Lit(v.low_beam[1]) && DrivingTests.Lit(v.high_beam[1]));
         Assert.Equal(Color.cyan, main.sprite_high_beam.color);
         Assert.Equal(325, switcher.localEulerAngles.z, 2);
 
         Tap(Play.Button("lights_switch"));
         Assert.False(v.projection_light.activeSelf);
-        Assert.False(Lit(v.low_beam[0]) || Lit(v.high_beam[0]));
+        Assert.False(DrivingTests.Lit(v.low_beam[0]) || DrivingTests.Lit(v.high_beam[0]));
         Assert.Equal(Color.white, main.sprite_low_beam.color);
         Assert.Equal(35, switcher.localEulerAngles.z, 2);
     }
@@ -92,7 +90,7 @@ public class LightsAndButtonsTests
         Material haloMesh = halo.GetComponent<MeshRenderer>().sharedMaterial;
 
         foreach (VehicleLight l in new[] { plain, twoSlots, halo }) l.TurnLight(true);
-        Assert.True(Lit(plain));
+        Assert.True(DrivingTests.Lit(plain));
         Assert.All(twoSlots.GetComponent<MeshRenderer>().materials, m => Assert.Equal(twoSlots.matOn, m));
         Assert.Equal(2, twoSlots.GetComponent<MeshRenderer>().materials.Length);
         Assert.Equal(haloMesh, halo.GetComponent<MeshRenderer>().sharedMaterial);
