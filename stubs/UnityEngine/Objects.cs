@@ -233,7 +233,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return kids.Count; } }
         public Transform GetChild(int i) { return kids[i]; }
 
         public Vector3 localPosition { get { return lp; } set { lp = value; } }

@@ -23,7 +23,6 @@ namespace UnityEngine
             else if (mode == ForceMode.Impulse) velocity += force / mass;
             else velocity += force;
         }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }
         public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }
 
@@ -42,7 +41,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public class Collider : Component
