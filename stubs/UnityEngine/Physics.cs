@@ -18,10 +18,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.Force) acceleration += force / mass;
-            else if (mode == ForceMode.Acceleration) acceleration += force;
-            else if (mode == ForceMode.Impulse) velocity += force / mass;
-            else velocity += force;
+            acceleration += mode == ForceMode.Force ? force / mass : force;
         }
         public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }
         public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }

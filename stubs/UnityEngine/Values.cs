@@ -244,8 +244,8 @@ namespace UnityEngine
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum ForceMode { Force, Acceleration }
+    public enum KeyCode { None, Escape }
 
     public struct Touch
     {
