@@ -13,6 +13,10 @@ public class MainMenu : MonoBehaviour
 
 	void Start()
 	{
+		// a pause in the gameplay may have stopped time and sound before the menu was loaded
+		Time.timeScale = 1;
+		AudioListener.volume = 1;
+
 		PlayGamesPlatform.Activate();
 		cloudData = new CloudData(this);
 

@@ -47,7 +47,15 @@ public class MenuTests
     [Fact]
     public void SetPanelSlidesOneInAndTheOpenOneOut()
     {
-        MainMenu menu = Menu();
+        // back from a paused level through the pause panel's main-menu button
+        Play.Fresh();
+        Play.Gameplay();
+        Tap(Play.Button("pause"));
+        Tap(Play.Button("pause_btn_mainmenu"));
+        Engine.Frames(2);
+        MainMenu menu = global::Menu.main;
+        Assert.Equal("MainMenu", Engine.loadedScene);
+        Assert.Equal(1, AudioListener.volume);
         CustomPanel first = menu.panels[0], top = menu.panels[3], side = menu.panels[4];
         menu.SetPanel(3);
         Assert.True(top.gameObject.activeSelf);
