@@ -44,11 +44,11 @@ public class AI_Traffic : MonoBehaviour {
 		maxCars = mcars;
 		main_menu = mm;
 		headlights_on = lights_on;
+		highway = hw;
 		if (highway) {
 			minimumDistance = 200f;
 			maximumDistance = 350f;
 		}
-		highway = hw;
 		go = true;
 	}
 

@@ -11,7 +11,7 @@ public class WorldTests
     /// A scene with a player object and one route: open, north along x = 0 from z = 0 to 400 with
     /// the player at z = -50; closed, a ring of radius 50 round the player.
     /// </summary>
-    static AI_Traffic Route(bool closed = false, int cap = 0, float min = 40, float max = 80)
+    static AI_Traffic Route(bool closed = false, int cap = 0, float min = 40, float max = 80, bool highway = false)
     {
         Play.Fresh();
         Engine.AddScene("World", () =>
@@ -23,7 +23,7 @@ public class WorldTests
                 for (int a = 0; a < 360; a += 15) Obj("wp" + a, route, 50 * (float)System.Math.Sin(a * Mathf.Deg2Rad), 0, 50 * (float)System.Math.Cos(a * Mathf.Deg2Rad));
             else
                 for (int z = 400; z >= -10; z -= 10) Obj("wp" + z, route, 0, 0, z);
-            player.AddComponent<AI_Traffic>().Go(route, player, min, max, closed, false, cap, false, false);
+            player.AddComponent<AI_Traffic>().Go(route, player, min, max, closed, highway, cap, false, false);
         });
         Engine.LoadScene("World");
         return player.GetComponent<AI_Traffic>();
@@ -121,6 +121,20 @@ public class WorldTests
         Engine.Run(6);
         Assert.True(far == null);
         Assert.Equal(2, Cars().Count);
+    }
+
+    [Fact]
+    public void HighwayRouteSpawnsOnlyInItsOwnRing()
+    {
+        Route(false, 3, 30, 170, true);
+        var seen = new HashSet<AI_Car>();
+        for (int i = 0; i < 1000; i++)
+        {
+            Engine.Frame();
+            foreach (AI_Car c in Cars())
+                if (seen.Add(c)) Assert.InRange(Vector3.Distance(player.transform.position, c.transform.position), 200, 350);
+        }
+        Assert.NotEmpty(seen);
     }
 
     [Fact]
