@@ -94,6 +94,7 @@ public static class Assets
         part.yellow_2 = Add<Light>(part.gameObject, "yellow2");
         part.red1 = Add<Light>(part.gameObject, "red1");
         part.red2 = Add<Light>(part.gameObject, "red2");
+        foreach (Light lamp in part.GetComponentsInChildren<Light>()) lamp.intensity = 0;
         return part;
     }
 

@@ -83,4 +83,16 @@ public static class Build
     }
 
     public static void NoTouch() { Input.touches = new UnityEngine.Touch[0]; }
+
+    /// <summary>One finger put down, moved and lifted, a frame each, then gone.</summary>
+    public static void Drag(float x, float y, float toX, float toY)
+    {
+        Touch(0, TouchPhase.Began, x, y);
+        Engine.Frame();
+        Touch(0, TouchPhase.Moved, toX, toY);
+        Engine.Frame();
+        Touch(0, TouchPhase.Ended, toX, toY);
+        Engine.Frame();
+        NoTouch();
+    }
 }

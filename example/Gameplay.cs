@@ -79,7 +79,10 @@ public static class Gameplay
         Button(m.Panel_Dashboard, "pause");
         m.sprite_blinker_left_button = Button(m.Panel_Dashboard, "blink_left").AddComponent<UISprite>();
         m.sprite_blinker_right_button = Button(m.Panel_Dashboard, "blink_right").AddComponent<UISprite>();
-        Button(m.Panel_Dashboard, "lights_switch").GetComponent<InputController>().switcher = Obj("LightSwitch", m.Panel_Dashboard).transform;
+        // the switch stands at the tilt that InputController gives the lights off
+        Transform lightSwitch = Obj("LightSwitch", m.Panel_Dashboard).transform;
+        lightSwitch.localEulerAngles = new Vector3(0, 0, 35);
+        Button(m.Panel_Dashboard, "lights_switch").GetComponent<InputController>().switcher = lightSwitch;
         m.automatic_gearbox = Obj("AutomaticGearbox", m.Panel_Right);
         Button(m.automatic_gearbox, "gear").GetComponent<InputController>().gear_knob = Obj("GearKnob", m.automatic_gearbox, 0, 0.35f, 0).transform;
         m.manual_gearbox = Obj("ManualGearbox", m.Panel_Right);
@@ -103,7 +106,10 @@ public static class Gameplay
         Button(m.Panel_Tutorial, "tut_next");
         Button(m.Panel_Tutorial, "tut_skip");
         Button(m.Panel_Exam, "close_exam");
-        Button(m.Panel_Challange0, "close_challange");
+        Button(m.Panel_Challange0, "close_challange", "close_challange0");
+        Button(m.Panel_Challange1, "close_challange", "close_challange1");
+        Button(m.Panel_Challange2, "close_challange", "close_challange2");
+        Button(m.Panel_Challange4, "close_challange", "close_challange4");
 
         // the 3D steering wheel on layer 8, seen by its own camera
         wheel3D = Obj("Wheel3D", null, 2000, 0, 0);
@@ -139,11 +145,11 @@ public static class Gameplay
         return panel;
     }
 
-    static GameObject Button(GameObject parent, string role)
+    static GameObject Button(GameObject parent, string role, string key = null)
     {
         InputController ic = Flags(Obj(role, parent).AddComponent<InputController>(), role);
         ic.main = main;
-        buttons[role] = ic.gameObject;
+        buttons[key ?? role] = ic.gameObject;
         return ic.gameObject;
     }
 }

@@ -51,6 +51,20 @@ public static class Program
             Say("tutorial panel " + (Gameplay.main.tuts_panels[1].activeSelf ? 2 : 1) + ", skip");
             Tap(Gameplay.buttons["tut_skip"]);
         }
+        MainGameplay m = Gameplay.main;
+        foreach (GameObject panel in new[] { m.Panel_Exam, m.Panel_Challange0, m.Panel_Challange1, m.Panel_Challange2, m.Panel_Challange4 })
+            if (panel.activeSelf)
+            {
+                Say(panel.name + ", close");
+                Tap(panel.GetComponentsInChildren<InputController>()[0].gameObject);
+            }
+        if (m.cam_hshifter.enabled)
+        {
+            // the knob stands in the middle of its camera's view, first gear's slot up and to the left
+            Drag(640, 360, 496, 504);
+            Wait(Time.fixedDeltaTime);
+            Say("H-shifter in gear " + m.hshifter_gear.text);
+        }
         Drive();
         string traffic = "";
         foreach (GameObject go in Engine.Objects())

@@ -134,25 +134,13 @@ public class DrivingTests
         // H-shifter: the knob dragged into the first gear's slot and released there
         main = Start(1, 2);
         Assert.Equal("N", main.hshifter_gear.text);
-        Touch(0, TouchPhase.Began, 640, 360);
-        Engine.Frame();
-        Touch(0, TouchPhase.Moved, 496, 504);
-        Engine.Frame();
-        Touch(0, TouchPhase.Ended, 496, 504);
-        Engine.Frame();
-        NoTouch();
+        Drag(640, 360, 496, 504);
         Engine.Frame();
         Assert.Equal("1", main.hshifter_gear.text);
         Assert.Equal(new Vector3(999.6f, 0.4f, 0), Gameplay.knob.transform.position);
 
         // dragged out of the slot and let go between slots: back to neutral
-        Touch(0, TouchPhase.Began, 496, 504);
-        Engine.Frame();
-        Touch(0, TouchPhase.Moved, 568, 360);
-        Engine.Frame();
-        Touch(0, TouchPhase.Ended, 568, 360);
-        Engine.Frame();
-        NoTouch();
+        Drag(496, 504, 568, 360);
         Engine.Frame();
         Assert.Equal("N", main.hshifter_gear.text);
         Assert.Equal(new Vector3(1000, 0, 0), Gameplay.knob.transform.position);

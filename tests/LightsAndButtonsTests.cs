@@ -53,6 +53,7 @@ public class LightsAndButtonsTests
         MainGameplay main = Play.Gameplay();
         Vehicle v = main.vehicle;
         Transform switcher = Play.Button("lights_switch").GetComponent<InputController>().switcher;
+        Assert.Equal(35, switcher.localEulerAngles.z, 2);
 
         Tap(Play.Button("lights_switch"));
         Assert.Equal(1, v.headlight_phase);
@@ -184,12 +185,20 @@ public class LightsAndButtonsTests
         Assert.False(main.Panel_Exam.activeSelf);
         Assert.True(main.Panel_Dashboard.activeSelf);
 
-        Play.Fresh();
-        Level.challenge0 = true;
-        main = Play.Gameplay();
-        Tap(Play.Button("close_challange"));
-        Assert.False(main.Panel_Challange0.activeSelf);
-        Assert.True(main.Panel_Right.activeSelf);
+        // each challenge panel that the level start opens, closed by its own button, then driven
+        foreach (int challenge in new[] { 0, 1, 2, 4 })
+        {
+            Play.Fresh();
+            typeof(Level).GetField("challenge" + challenge).SetValue(null, true);
+            main = Play.Gameplay();
+            GameObject panel = GameObject.Find("Panel_Challange" + challenge);
+            Tap(Play.Button("close_challange" + challenge));
+            Assert.False(panel.activeSelf);
+            Tap(Play.Button("seatbelt"));
+            Press(Play.Button("accelerate"), true);
+            Engine.Run(1);
+            Assert.True(main.vController.vehicleSpeed > 5);
+        }
 
         main.WinFail(false);
         int posts = FacebookSNS.Instance().posts.Count;

@@ -224,6 +224,7 @@ public class WorldTests
         Assert.Equal("semaforOn", a.tag);
         Assert.Equal("semaforOff", b.tag);
         Assert.Equal(8, a.green1.intensity);
+        Assert.Equal(0, a.yellow_1.intensity);
         Assert.Equal(8, b.red1.intensity);
         while (Time.time < 9.5f) Engine.Frame();
         Assert.Equal(8, a.yellow_1.intensity);
