@@ -71,7 +71,8 @@ public static class Program
             if (go.GetComponent<AI_Car>() != null) traffic += " " + go.name + " at " + go.transform.position;
         Say("traffic on the route:" + traffic);
         Say("result: " + Gameplay.main.wf_title.text + " " + Gameplay.main.wf_xp_label.text + ", total XP " + Level.GetTotalXp());
-        Tap(Gameplay.buttons[Gameplay.main.with_next.activeSelf ? "wf_btn_mainmenu" : "pause_btn_mainmenu"]);
+        if (!Gameplay.main.Panel_WinFail.activeSelf) Tap(Gameplay.buttons["pause"]);
+        Tap(Gameplay.buttons[Gameplay.main.Panel_WinFail.activeSelf ? "wf_btn_mainmenu" : "pause_btn_mainmenu"]);
         Wait(0.1f);
         Say("scene " + Engine.loadedScene);
         if (Engine.loadedScene == "MainMenu") ShowLevels();
