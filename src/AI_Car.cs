@@ -177,12 +177,12 @@ public class AI_Car : MonoBehaviour
 			// The cap rises from 8 to 10 and is never lowered again on this car.
 			if (highway)
 				maxSpeed = 10;
-			// At or above the cap, speed is reset to the cap. When inputSteer is 0.4 or more, it
-			// is reset to 3 instead, to slow down for turns.
+			// At or above the cap, speed is reset to the cap. When inputSteer is 0.4 or more either
+			// way, it is reset to 3 instead, to slow down for turns.
 			if (GetComponent<Rigidbody>().velocity.magnitude >= maxSpeed) 
 			{
 				Vector3 v = GetComponent<Rigidbody>().velocity.normalized;
-				if (inputSteer < 0.4f)
+				if (Mathf.Abs(inputSteer) < 0.4f)
 					v *= maxSpeed;
 				else
 					v *= 3f;
@@ -213,9 +213,9 @@ public class AI_Car : MonoBehaviour
 				}
 			}
 
-			// eulerAngles.x reads 0–360, so a nose-up tilt of -5 reads 355 and is flattened too.
-			// Only pitches from 0 to 15 are kept.
-			if (transform.eulerAngles.x > 15)
+			// eulerAngles.x reads 0–360, so a nose-up tilt of -5 reads 355. Only pitches from -15
+			// to 15 are kept.
+			if (transform.eulerAngles.x > 15 && transform.eulerAngles.x < 345)
 				transform.eulerAngles = new Vector3 (0, transform.eulerAngles.y, transform.eulerAngles.z);
 			// Wheel meshes spin in proportion to speed, and the right-side wheels use the opposite
 			// sign.
@@ -280,9 +280,7 @@ public class AI_Car : MonoBehaviour
 		if( targetWaypoint.magnitude < 2.5f)
         {
             currentWaypoint++;
-			// The wrap happens one index early. With 10 waypoints, reaching index 8 makes 9 ≥ 9,
-			// so index 9 is never targeted.
-			if (currentWaypoint >= waypoints.Length - 1) {
+			if (currentWaypoint >= waypoints.Length) {
 				
 				if (closed) {
 					currentWaypoint = 0;

@@ -85,10 +85,8 @@ public class AI_Traffic : MonoBehaviour {
 
 	void LateUpdate()
 	{
-		// The <= test allows one car over the limit; with maxCars 2, a third spawn still happens
-		// at totalCars 2.
-		if (totalCars <= maxCars && go) {
-			for (int i = 0; i < waypoints.Length && totalCars <= maxCars; i++) {
+		if (totalCars < maxCars && go) {
+			for (int i = 0; i < waypoints.Length && totalCars < maxCars; i++) {
 				Transform currentWay = waypoints [i];
 				Transform nextWay;
 				// The last waypoint is paired with itself, so both distances are equal and it
@@ -225,8 +223,8 @@ public class AI_Traffic : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// GetComponentsInChildren includes the container's own transform, hence one slot fewer. The
-	/// result is reversed so cars drive the hierarchy backwards.
+	/// GetComponentsInChildren includes the container's own transform first, hence one slot fewer
+	/// and the offset of one. The result is reversed so cars drive the hierarchy backwards.
 	/// </summary>
 	void GetWaypoints()
 	{
@@ -235,9 +233,9 @@ public class AI_Traffic : MonoBehaviour {
 		waypoints = new Transform[transforms.Length-1];
 		for (int i = 0; i < waypoints.Length; i++)
 		{
-			if (transforms[i] != waypointContainer.transform)
+			if (transforms[i + 1] != waypointContainer.transform)
 			{
-				waypoints[i] = transforms[i];
+				waypoints[i] = transforms[i + 1];
 			}
 		}
 		waypoints = InvertWaypoints (waypoints);

@@ -59,6 +59,7 @@ public class CarModImporter : MonoBehaviour
             {
                 // Clearing the flag stops the next Start from trying the same failed load again.
                 Level.SetMods(0);
+                checkbox_foreground.transform.position = new Vector3(0.086625f, checkbox_foreground.transform.position.y, 0);
 
                 mainMenu.SetPanel(16);
             }

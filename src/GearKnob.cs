@@ -81,10 +81,16 @@ public class GearKnob : MonoBehaviour
 
 	void Update ()
 	{
-		// A second finger or no touch ends the drag. The knob is not committed to a gear in that
-		// case.
+		// A second finger or no touch ends the drag as a release outside every slot: the knob goes
+		// back to rest and the gear to neutral.
 		if(Input.touchCount!=1)
 		{
+			if(dragging)
+			{
+				InputController.gearPressed = false;
+				main.vController.HShifter(1);
+				GetComponent<Rigidbody>().position = init_pos;
+			}
 			dragging = false;
 			return;
 		}

@@ -363,9 +363,10 @@ public class InputController : MonoBehaviour
 		{
 			if(direction==1)
 			{
-				// Eases y toward 0.35 at rate 2 per second, stopping once it reaches 0.35.
+				// Eases y toward 0.35 at rate 2 per second, stopping within 0.001 of it, as the
+				// ease never quite reaches it.
 				gear_knob.position = new Vector3(gear_knob.position.x,Mathf.Lerp(gear_knob.position.y,0.35f,Time.deltaTime*2),gear_knob.position.z);
-				if(gear_knob.position.y>=0.35)
+				if(gear_knob.position.y>=0.349f)
 				{
 					direction=0;
 				}
@@ -373,7 +374,7 @@ public class InputController : MonoBehaviour
 			else if(direction==-1)
 			{
 				gear_knob.position = new Vector3(gear_knob.position.x,Mathf.Lerp(gear_knob.position.y,0.15f,Time.deltaTime*2),gear_knob.position.z);
-				if(gear_knob.position.y<=0.15f)
+				if(gear_knob.position.y<=0.151f)
 				{
 					direction=0;
 				}

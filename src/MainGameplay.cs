@@ -432,8 +432,7 @@ public class MainGameplay : MonoBehaviour {
 
     /// <summary>
     /// The gauge divides by 10 whatever the capacity, so a 12-unit tank reads 1.2 when full; the
-    /// widget's own range handles that. An empty tank fails the level, and WinFail is called every
-    /// frame while the gauge is active and empty.
+    /// widget's own range handles that. An empty tank fails the level.
     /// </summary>
     void Update(){
         if(fuelTank.gameObject.activeInHierarchy) {
@@ -618,11 +617,12 @@ public class MainGameplay : MonoBehaviour {
     }
 
     /// <summary>
-    /// Gas is static on VehicleController, so this zeroes it for every controller. Nothing stops
-    /// this running more than once, and each win call adds the reward and total XP again.
+    /// Gas is static on VehicleController, so this zeroes it for every controller. Only the first
+    /// result of a level counts; later calls return at once.
     /// </summary>
     public void WinFail(bool win) {
 
+        if(win_or_fail) return;
         VehicleController.gas = 0;
 
         win_or_fail = true;
@@ -845,8 +845,8 @@ public class MainGameplay : MonoBehaviour {
     /// both off the requested side turns on.
     /// </summary>
     public void TurnSignals(int dir) {
-        //1 left
-        //-1 right
+        //-1 left
+        //1 right
         //0 off
 
         if( vehicle.leftBlinkers && dir ==-1) {

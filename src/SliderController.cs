@@ -64,7 +64,7 @@ public class SliderController : MonoBehaviour {
 
 				if(main.vController.drivetrain.gear>1){
 
-
+					main.vController.brakeValue = 0;
 
 					// Speed cap: with sliderValue 0.6, gas is cut once vehicleSpeed reaches 30.
 					if(slider.value >= 0.35f && main.vController.vehicleSpeed >= slider.sliderValue*50f){
@@ -87,6 +87,7 @@ public class SliderController : MonoBehaviour {
 					main.vController.GearForward ();
 				}
 
+				main.vController.brakeValue = 0;
 				VehicleController.gas = 0.7f;
 				return;
 			}
@@ -111,6 +112,7 @@ public class SliderController : MonoBehaviour {
 			
 					// While stopped, this runs on every drag event whatever the current gear.
 					main.vController.GearReverse ();
+					main.vController.brakeValue = 0;
 					VehicleController.gas = 0.7f;
 		
 			

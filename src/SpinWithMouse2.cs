@@ -100,7 +100,8 @@ public class SpinWithMouse2 : MonoBehaviour
 			}
 
 
-			totAngle+=newAngle-lastAngle;
+			newAngle = transform.eulerAngles.z;
+			totAngle+=Mathf.DeltaAngle(lastAngle,newAngle);
 			Debug.Log(totAngle/180);
 			// Storing the new point makes each drag rotate only by the step since the last event.
 			currentLoc = trurot;

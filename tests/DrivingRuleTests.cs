@@ -38,6 +38,22 @@ public class DrivingRuleTests
         Assert.Equal(0, main.vController.brakeValue);
     }
 
+    [Fact]
+    public void SliderHeldForwardWhileReversingBrakesThenDrivesOffWithoutTheBrake()
+    {
+        MainGameplay main = DrivingTests.Start();
+        main.vController.GearReverse();
+        Engine.Frame();
+        Roll(main, -20);
+        Gameplay.throttle.value = 0.8f;
+        Press(Gameplay.throttle.gameObject, true);
+        Assert.Equal(1, main.vController.brakeValue);
+        for (int i = 0; i < 150; i++) { Gameplay.throttle.gameObject.SendMessage("OnDrag"); Engine.Frame(); }
+        Assert.Equal(0, main.vController.brakeValue);
+        Assert.True(main.vController.drivetrain.gear >= 2);
+        Assert.True(main.vController.vehicleSpeed > 10);
+    }
+
     [Theory]
     [InlineData(10, 0.7f)]
     [InlineData(35, 0.5f)]

@@ -144,5 +144,18 @@ public class DrivingTests
         Engine.Frame();
         Assert.Equal("N", main.hshifter_gear.text);
         Assert.Equal(new Vector3(1000, 0, 0), Gameplay.knob.transform.position);
+
+        // a second finger mid-drag ends it there: the knob back at rest, nothing held
+        Touch(0, TouchPhase.Began, 640, 360);
+        Engine.Frame();
+        Touch(0, TouchPhase.Moved, 496, 504);
+        Engine.Frame();
+        Input.touches = new[] { Input.touches[0], new UnityEngine.Touch { fingerId = 1, phase = TouchPhase.Began } };
+        Engine.Frame();
+        NoTouch();
+        Engine.Frame();
+        Assert.False(InputController.CheckSomethingPressed());
+        Assert.Equal(new Vector3(1000, 0, 0), Gameplay.knob.transform.position);
+        Assert.Equal("N", main.hshifter_gear.text);
     }
 }

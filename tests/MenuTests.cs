@@ -259,6 +259,6 @@ public class MenuTests
                 cars++;
                 Assert.InRange(Vector3.Distance(go.transform.position, global::Menu.camera.transform.position), 20, 300);
             }
-        Assert.InRange(cars, 1, 4);
+        Assert.InRange(cars, 1, 3);
     }
 }

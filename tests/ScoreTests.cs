@@ -222,6 +222,13 @@ public class ScoreTests
         main.PopupXP("Wrong Way!", 0, -100);
         Assert.Equal(limit + " Mistakes", main.mistakes.text);
         Assert.Equal("LEVEL FAIL!", main.wf_title.text);
+
+        // reaching the finish after the fail changes nothing
+        int xp = main.xp_points;
+        main.WinFail(true);
+        Assert.Equal("LEVEL FAIL!", main.wf_title.text);
+        Assert.Equal(xp, main.xp_points);
+        Assert.Equal(0, Level.GetTotalXp());
     }
 
     [Theory]
@@ -271,10 +278,12 @@ public class ScoreTests
         Level.challenge1 = true;
         main = Play.Gameplay();
         main.vController.transform.position = new Vector3(0, 0, -5000);
+        int ads = HZInterstitialAd.shown;
         VehicleController.gas = 1;
         Engine.Run(10f / main.vehicle.fuelTank.consumption + 1);
         Assert.Equal(0, main.vehicle.fuelTank.currentFuel);
         Assert.Equal("LEVEL FAIL!", main.wf_title.text);
+        Assert.Equal(ads + 1, HZInterstitialAd.shown);
     }
 
     [Fact]

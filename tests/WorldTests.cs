@@ -11,7 +11,7 @@ public class WorldTests
     /// A scene with a player object and one route: open, north along x = 0 from z = 0 to 400 with
     /// the player at z = -50; closed, a ring of radius 50 round the player.
     /// </summary>
-    static AI_Traffic Route(bool closed = false, int cap = 0, float min = 40, float max = 80, bool highway = false)
+    static AI_Traffic Route(bool closed = false, int cap = 1, float min = 40, float max = 80, bool highway = false)
     {
         Play.Fresh();
         Engine.AddScene("World", () =>
@@ -95,7 +95,7 @@ public class WorldTests
         Engine.Run(1);
         List<AI_Car> cars = Cars();
         Assert.NotEmpty(cars);
-        Assert.InRange(cars.Count, 1, 4);
+        Assert.InRange(cars.Count, 1, 3);
         var start = new Dictionary<AI_Car, float>();
         foreach (AI_Car c in cars)
         {
@@ -108,9 +108,9 @@ public class WorldTests
     }
 
     [Fact]
-    public void SpawnerKeepsItsCapPlusOneAndRefillsAfterADespawn()
+    public void SpawnerKeepsItsCapAndRefillsAfterADespawn()
     {
-        AI_Traffic traffic = Route(false, 1, 40, 500);
+        AI_Traffic traffic = Route(false, 2, 40, 500);
         Engine.Run(20);
         Assert.Equal(2, Cars().Count);
         foreach (AI_Car c in Cars()) Assert.True(c.transform.position.z >= -0.5f);
@@ -140,11 +140,17 @@ public class WorldTests
     [Fact]
     public void CarsLeaveAtAnOpenRouteEndAndLoopAClosedOne()
     {
-        Route(false);
+        // every waypoint of the container, reversed: from wp-10 up to wp400, the last one driven
+        AI_Traffic traffic = Route(false);
+        Assert.Equal(42, traffic.waypoints.Length);
+        Assert.Equal("wp-10", traffic.waypoints[0].name);
+        Assert.Equal("wp400", traffic.waypoints[41].name);
         AI_Car car = FirstCar();
         player.transform.position = new Vector3(0, 0, 200);
-        Engine.Run(60);
+        float reached = 0;
+        for (int i = 0; i < 3000 && car != null; i++) { reached = car.transform.position.z; Engine.Frame(); }
         Assert.True(car == null);
+        Assert.True(reached > 395);
 
         Route(true);
         car = FirstCar();
