@@ -97,7 +97,7 @@ public class GearKnob : MonoBehaviour
 
 		Vector3 v3;
 		Touch touch = Input.touches[0];
-		Vector3 pos1 = (Vector3)touch.position;
+		Vector3 pos1 = touch.position;
 
 		//Drag code
 		if (touch.phase == TouchPhase.Began) {

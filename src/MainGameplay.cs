@@ -448,9 +448,9 @@ public class MainGameplay : MonoBehaviour {
 
         // vehicleSpeed is used as km/h; speed setting 1 converts to mph, for example 100 becomes
         // 62.
-        int vehSpeed = (int)(vController.vehicleSpeed);
+        int vehSpeed = (int)vController.vehicleSpeed;
         if(Level.GetSpeed() == 1) {
-            vehSpeed = (int)((vController.vehicleSpeed)*0.621371f);
+            vehSpeed = (int)(vController.vehicleSpeed*0.621371f);
         }
 
         vehSpeedLabel.text = vehSpeed.ToString();

@@ -205,7 +205,7 @@ public class Vehicle : MonoBehaviour {
             }
             if (col.tag == "initiate_caleferata") 
             {
-                ((GameObject)col.transform.parent.gameObject).GetComponent<CaleFerata>().Initiate();
+                col.transform.parent.gameObject.GetComponent<CaleFerata>().Initiate();
             }
             if (col.tag == "caleferata_passed")
             {
