@@ -512,7 +512,7 @@ public class MainGameplay : MonoBehaviour {
         }
 
         if(fade_to_transparent) {
-            StartCoroutine(FadeOuter(transition, .5f));
+            StartCoroutine(FadeOut(transition, .5f));
             fade_to_transparent = false;
 
             // Checked on the same frame the fade starts, before the coroutine has lowered alpha,
@@ -890,7 +890,7 @@ public class MainGameplay : MonoBehaviour {
     /// <summary>
     /// Starts from the current alpha, so a fade begun part way does not jump.
     /// </summary>
-    IEnumerator FadeOuter(UIWidget w, float durationInSeconds) {
+    IEnumerator FadeOut(UIWidget w, float durationInSeconds) {
         float startA = w.alpha;
         float currentTime = 0;
         while (currentTime < durationInSeconds)
