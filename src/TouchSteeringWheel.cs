@@ -98,8 +98,7 @@ public class TouchSteeringWheel : MonoBehaviour
 		if (wheelBeingHeld)
 		{
 			InputController.sWheelPressed = true;
-			Vector2 wheelHoldPosition;
-			wheelHoldPosition = new Vector2();
+			Vector2 wheelHoldPosition = new Vector2();
 			// Only the finger that grabbed the wheel moves it; other touches are ignored.
 			foreach(Touch touch in Input.touches)
 			{
