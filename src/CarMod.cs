@@ -14,7 +14,7 @@ public class CarMod : MonoBehaviour
 	public GameObject speedo_parent;		// interior camera speedometer reference
 	public GameObject lights_projector;		// precalculated GO that's acting as a headlights projector, used to change the Y axis to mirror the car model
 	public Vehicle vehicle_component;		// reference to Vehicle script, to set up component specific scripts
-	public CarCameras car_cameras;			// reference to the Camcars script, to set if interior model is active or not
+	public CarCameras car_cameras;			// reference to the CarCameras script, to set if interior model is active or not
 	
 	GameObject[] gameObjects;
 	public GameObject car_mod;				// reference to the car model GO
